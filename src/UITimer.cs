@@ -10,7 +10,7 @@ public class UITimer : MonoBehaviour
     {
         // E.g. timeLimit 300 and RoundTime 75.4 give 224, shown as 3:44; seconds under ten get a
         // leading zero.
-        remainingTime = timeLimit - (int)GameState.RoundTime;
+        remainingTime = (int)(timeLimit - GameState.RoundTime);
         int minutes = remainingTime / 60;
         int seconds = remainingTime % 60;
         if (seconds < 10)

@@ -17,7 +17,7 @@ GameObject Place(string name, Transform parent, float x, float y, float z, float
 GameObject GhostPrefab<TCollider, TBehaviour>(string name) where TCollider : Collider, new() where TBehaviour : MonoBehaviour, new()
 {
     var ghost = new GameObject(name) { tag = "Ghost" };
-    ghost.AddComponent<Ghost>().isSpotted = false;
+    ghost.AddComponent<Ghost>();
     ghost.AddComponent<TCollider>();
     ghost.AddComponent<BlipRenderer>();
     ghost.AddComponent<Animator>();

@@ -8,7 +8,7 @@ public class ConeTracker : MonoBehaviour
 	void Start ()
 	{
 		indexer = 0;
-		// Room for ten entries; indexer only grows, so each ghost collision takes the next slot.
+		// Room for ten entries at first; indexer only grows, so each ghost collision takes the next slot.
 		ghosts = new GameObject[10];
 	}
 	
@@ -17,6 +17,7 @@ public class ConeTracker : MonoBehaviour
 		Debug.Log ("collision detected");
 		if (c.gameObject.CompareTag ("Ghost")) {
 			Debug.Log ("Ghost added to list");
+			if (indexer == ghosts.Length) System.Array.Resize (ref ghosts, indexer * 2);
 			ghosts [indexer] = c.gameObject;
 			indexer++;
 		}

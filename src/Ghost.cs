@@ -4,7 +4,7 @@ public class Ghost : MonoBehaviour
 {
 	Color initialColor;
 	public float durability = 20.0f;
-	public bool isSpotted = true;
+	public bool isSpotted;
 	int moveSpeed;
 	public float deathTimer = 5.0f;
 
@@ -42,7 +42,7 @@ public class Ghost : MonoBehaviour
 	public void Suck (float suckAmt)
 	{	
         Debug.Log("Suck() called.");
-        // Suction does nothing until the ghost is spotted, though isSpotted starts true.
+        // Suction does nothing until the ghost is spotted.
         if (!isSpotted)
         {
             Debug.Log("Ghost is not spotted yet...");

@@ -13,6 +13,7 @@ public class SonarInput : MonoBehaviour
     public Transform spawnTransform;
     public Transform ghostParent;
     public float activeTime = 3.0f;
+    int activePulses;
 
 	// Use this for initialization
 	void Start ()
@@ -71,6 +72,7 @@ public class SonarInput : MonoBehaviour
 
     public IEnumerator ActivateSonar()
     {
+        activePulses++;
         spawnTransform.GetComponent<MeshCollider>().enabled = true;
         float timeLeft = activeTime;
         // Keeps the cone collider on for about activeTime seconds, e.g. 3 s, counted in frame
@@ -81,6 +83,6 @@ public class SonarInput : MonoBehaviour
 
             yield return new WaitForEndOfFrame();
         }
-        spawnTransform.GetComponent<MeshCollider>().enabled = false;
+        if (--activePulses == 0) spawnTransform.GetComponent<MeshCollider>().enabled = false;
     }
 }

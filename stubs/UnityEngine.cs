@@ -305,7 +305,7 @@ public static class Mathf
 
 public static class Random
 {
-    static System.Random generator = new System.Random(1); // seeded, so that a run can be replayed
+    static System.Random generator = new System.Random(1); // seeded: runs replay
     public static int Range(int min, int max) => generator.Next(min, max);
 }
 
@@ -347,13 +347,13 @@ public class MeshRenderer : Component
 
 public class Animator : Behaviour
 {
-    public string state; // what plays
+    public string state;
     public void Play(string stateName, int layer, float normalizedTime) => state = stateName;
 }
 
 public class Animation : Behaviour
 {
-    public string clip; // what plays
+    public string clip;
     public void Play(string animation) => clip = animation;
 }
 

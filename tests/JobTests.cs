@@ -4,7 +4,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// The jobs of shared/JOBS.md, through src/ on the stand-ins' frame loop; one class, so one at a time.
+// shared/JOBS.md's jobs on the stand-ins; one class, so one at a time.
 public class JobTests
 {
     public JobTests() { Engine.NewScene(); GameState.RoundTime = 0; GameState.ghostsLeft = 25; }
@@ -120,7 +120,7 @@ public class JobTests
     [Fact]
     public void SuctionAndCatch()
     {
-        var ghost = NewGhost(0, 0, spotted: false);
+        var ghost = At(0, 0).AddComponent<Ghost>();
         ghost.Suck(100);
         Assert.Equal(20f, ghost.durability);
         ghost.isSpotted = true;
@@ -227,6 +227,9 @@ public class JobTests
         cone.enabled = false;
         Run(1);
         Assert.NotSame(ghost.gameObject, ConeTracker.ghosts[0]);
+        ghost.enabled = false;
+        for (int i = 0; i < 19; i++, Run(1)) cone.enabled = !cone.enabled;
+        Assert.Same(ghost.gameObject, ConeTracker.ghosts[10]);
     }
 
     [Fact]

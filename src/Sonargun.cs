@@ -19,8 +19,7 @@ public class Sonargun : MonoBehaviour {
         // down.
         device = SteamVR_Controller.Input((int)trackedObject.index);
 
-        var gotpressdown = device.GetPressDown(SteamVR_Controller.ButtonMask.Trigger);
-        if (gotpressdown)
+        if (device.GetPressDown(SteamVR_Controller.ButtonMask.Trigger))
         {
             Debug.Log("Trigger Press");
             device.TriggerHapticPulse(700, EVRButtonId.k_EButton_Axis0);

@@ -24,8 +24,7 @@ public class VacuumInput : MonoBehaviour
         device = SteamVR_Controller.Input((int)trackedObj.index);
         // GetPress stays true while held, so every physics step raycasts and drains VacuumPower
         // again.
-        var gotpress = device.GetPress(triggerButton);
-        if (gotpress)
+        if (device.GetPress(triggerButton))
         {
             TriggerAction();
         }
@@ -33,7 +32,7 @@ public class VacuumInput : MonoBehaviour
 
     public void TriggerAction()
     {
-        RaycastHit hit = new RaycastHit();
+        RaycastHit hit;
         // Casts backwards along spawnTransform, up to 100 units; only a Ghost-tagged first hit is
         // sucked.
         Ray ray = new Ray(spawnTransform.position, -spawnTransform.forward);
